@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace test_contents
+{
+    /// <summary>
+    /// App.xaml에 대한 상호 작용 논리
+    /// </summary>
+    public partial class App : Application
+    {
+
+    }
+}
