@@ -15,6 +15,15 @@ using System.Diagnostics;
 
 namespace test_contents
 {
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+            DataContext = new Mainwindow_model();
+        }
+    }
+
     class Mainwindow_model : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
