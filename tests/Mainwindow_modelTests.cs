@@ -8,9 +8,10 @@ public class Mainwindow_modelTests
 {
     const int Timeout = 10000;
 
-    static Mainwindow_model Start(int rows, int columns)
+    static Mainwindow_model Start(int rows, int columns, int seconds = 3)
     {
         var model = new Mainwindow_model();
+        model.ctrl_Combo_sec = model.sec_ComboVirtualzation.First(c => c.numData == seconds);
         model.ctrl_Combo_row = model.cnt_ComboVirtualzation.First(c => c.numData == rows);
         model.ctrl_Combo_col = model.cnt_ComboVirtualzation.First(c => c.numData == columns);
         model.ClickCommand.Execute("PARAM_START");
@@ -36,11 +37,7 @@ public class Mainwindow_modelTests
     [Fact]
     public void A_cell_nobody_clicks_stays_lit_for_the_chosen_seconds()
     {
-        var model = new Mainwindow_model();
-        model.ctrl_Combo_sec = model.sec_ComboVirtualzation.First(c => c.numData == 3);
-        model.ctrl_Combo_row = model.cnt_ComboVirtualzation.First(c => c.numData == 1);
-        model.ctrl_Combo_col = model.cnt_ComboVirtualzation.First(c => c.numData == 2);
-        model.ClickCommand.Execute("PARAM_START");
+        var model = Start(1, 2, seconds: 3);
         var first = model.target_object_bag[0];
         var second = model.target_object_bag[1];
 
