@@ -133,7 +133,7 @@ namespace test_contents
                 await Task.Delay(1000);
                 this.title_msg = "안녕하세요.";
                 await Task.Delay(1000);
-            });
+            }).Unwrap();
         }
 
         private ComboData _ctrl_Combo_sec { get; set; }
