@@ -89,11 +89,11 @@ namespace test_contents
             RowCount = ctrl_Combo_row.numData;
             ColumnCount = ctrl_Combo_col.numData;
             target_object_bag = new ObservableCollection<Target_Object>();
-            for (int _a = 0; _a < _ColumnCount * _RowCount; _a++)
+            for (int i = 0; i < _ColumnCount * _RowCount; i++)
             {
                 target_object_bag.Add(new Target_Object
                 {
-                    index = (uint)_a + 1,
+                    index = (uint)i + 1,
                     isworking = false
                 });
             }
@@ -104,11 +104,11 @@ namespace test_contents
             if(this.target_object_bag != null)
             {
                 this.target_object_bag.Clear();
-                for (int _a = 0; _a < _ColumnCount * _RowCount; _a++)
+                for (int i = 0; i < _ColumnCount * _RowCount; i++)
                 {
                     target_object_bag.Add(new Target_Object
                     {
-                        index = (uint)_a + 1,
+                        index = (uint)i + 1,
                         isworking = false
                     });
                 }
