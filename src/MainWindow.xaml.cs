@@ -40,11 +40,11 @@ namespace test_contents
             get
             {
                 if (_ClickCommand == null)
-                    _ClickCommand = new RelayCommand(ChangeCanExecute);
+                    _ClickCommand = new RelayCommand(ExecuteClick);
                 return _ClickCommand;
             }
         }
-        public async void ChangeCanExecute(object obj)
+        public async void ExecuteClick(object obj)
         {
             if(obj.Equals("PARAM_START"))
             {
@@ -230,11 +230,11 @@ namespace test_contents
             get
             {
                 if (_ClickCommand == null)
-                    _ClickCommand = new RelayCommand(ChangeCanExecute);
+                    _ClickCommand = new RelayCommand(ExecuteClick);
                 return _ClickCommand;
             }
         }
-        public async void ChangeCanExecute(object obj)
+        public async void ExecuteClick(object obj)
         {
             if (obj.Equals("PARAM_BTN_CLICK") && tokenSource != null)
             {
